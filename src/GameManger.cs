@@ -364,8 +364,7 @@ public class GameManger : MonoBehaviour
 
 		Transform target_Parent = other.parent;
         // A boss is hit Target_Boss_HP times. The flag is cleared when HP reaches 0, and
-        // Target_Move handles the boss object itself, so the boss never leaves Target_List through
-        // this path.
+        // Target_Move hides the defeated boss, which then leaves Target_List like any group.
         if (Target_Boss == true)
         {
             Target_Boss_HP--;
@@ -374,16 +373,15 @@ public class GameManger : MonoBehaviour
             target_Parent.GetComponent<Target_Move>().Target_Boss_Hit();
         }
         else
-        {
             other.gameObject.SetActive(false);
-            // A group leaves the pool and Target_List only after its last child has been hidden.
-            // Target_List.Count then drives the respawn in Hit_Effect.
-            if (target_Parent.GetComponent<Target_Move>().Target_Object_Length() == true)
-            {
-                target_Parent.gameObject.SetActive(false);
-                pool.RemoveItem(Target_List[Target_List.IndexOf(target_Parent.gameObject)]);
-                Target_List.Remove(target_Parent.gameObject);
-            }
+
+        // A group leaves the pool and Target_List only after its last child has been hidden.
+        // Target_List.Count then drives the respawn in Hit_Effect.
+        if (target_Parent.GetComponent<Target_Move>().Target_Object_Length() == true)
+        {
+            target_Parent.gameObject.SetActive(false);
+            pool.RemoveItem(Target_List[Target_List.IndexOf(target_Parent.gameObject)]);
+            Target_List.Remove(target_Parent.gameObject);
         }
 
 		// The coroutines are started by name so that StopCoroutine could stop them by name.
@@ -945,6 +943,7 @@ public class GameManger : MonoBehaviour
                         }
 
                         Evaluation_Object.SetActive(false);
+                        Evaluation_Number = 2;
                         PlayerPrefs.SetInt("Evaluation_Number", 2);
                     }
                 }

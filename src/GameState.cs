@@ -1,0 +1,8 @@
+public enum GameState
+{
+	Start,
+	Main,
+	Stop,
+	Over,
+	Aid
+}
