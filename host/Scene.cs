@@ -128,7 +128,7 @@ public class Scene
 		game.Target_Object.AddComponent<Target_Move> ().Game_Manger = game;
 		GameObject target = Make ("Target", game.Target_Object.transform);
 		target.AddComponent<SpriteRenderer> ();
-		target.AddComponent<BoxCollider2D> ();
+		target.AddComponent<BoxCollider2D> ().size = Vector2.one * 1.2f;
 		game.Boss_Sprite = new[] { new Sprite { name = "Boss_1" }, new Sprite { name = "Boss_2" } };
 		game.Monster_Sprite = new[] { new Sprite { name = "Monster_1" }, new Sprite { name = "Monster_2" }, new Sprite { name = "Monster_3" } };
 

@@ -35,7 +35,6 @@ namespace UnityEngine
 			Loaded = false;
 			Time.time = 0; Time.deltaTime = 0; Time.timeScale = 1;
 			Input.mousePosition = Vector3.zero; Input.Mouse_Down = Input.Mouse_Up = Input.Escape_Held = false;
-			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 			Application.Quit_Called = false;
 			PlayerPrefs.Prefs = null;
 		}
