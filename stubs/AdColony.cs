@@ -15,10 +15,9 @@ public static class AdColony
 		return Video_Ready && Application.internetReachability != NetworkReachability.NotReachable;
 	}
 
-	public static bool ShowV4VC (bool popup, string zoneId)
+	public static void ShowV4VC (bool popup, string zoneId)
 	{
 		Console.WriteLine ("AdColony: video " + zoneId);
 		OnV4VCResult (Video_Finished, zoneId, 1);
-		return true;
 	}
 }
