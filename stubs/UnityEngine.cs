@@ -18,7 +18,7 @@ namespace UnityEngine
 	{
 		public static List<MonoBehaviour> Behaviours = new List<MonoBehaviour> ();
 		public static List<Collider2D> Colliders = new List<Collider2D> ();
-		public static List<Rigidbody2D> Bodies = new List<Rigidbody2D> ();
+		internal static List<Rigidbody2D> Bodies = new List<Rigidbody2D> ();
 		static List<Coroutine> Coroutines = new List<Coroutine> ();
 		static Dictionary<(Type, string), MethodInfo> Methods = new Dictionary<(Type, string), MethodInfo> ();
 		static bool Loaded;
@@ -93,7 +93,7 @@ namespace UnityEngine
 		}
 
 		// Calls a message by name, as Unity does, when the behaviour's class has it.
-		public static void Call (MonoBehaviour behaviour, string message, params object[] args)
+		internal static void Call (MonoBehaviour behaviour, string message, params object[] args)
 		{
 			Type type = behaviour.GetType ();
 			if (!Methods.TryGetValue ((type, message), out MethodInfo method))
