@@ -435,13 +435,11 @@ namespace UnityEngine
 		}
 	}
 
+	// Only passed on to the notification stand-in, which does not read it.
 	public struct Color32
 	{
-		public byte r, g, b, a;
-
 		public Color32 (byte r, byte g, byte b, byte a)
 		{
-			this.r = r; this.g = g; this.b = b; this.a = a;
 		}
 	}
 
