@@ -207,7 +207,8 @@ public class GameManger : MonoBehaviour
         {
 			Social.localUser.Authenticate ((bool success) =>
 			{
-				GameService ();
+				if (success == true)
+					GameService ();
 			});
 		}
 
@@ -1381,7 +1382,7 @@ public class GameManger : MonoBehaviour
         LocalNotification_Push();
 
 		// Losing focus mid-aim pauses the game. A ball already in flight is not paused.
-		if (Home == true)
+		if (Home == false)
 		{
             if (GS == GameState.Main)
             {
