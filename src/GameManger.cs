@@ -125,7 +125,7 @@ public class GameManger : MonoBehaviour
 		Application.targetFrameRate = 60;
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
-		Screen_Ratio = (float)Screen.width / (float)Screen.height;
+		Screen_Ratio = (float)Screen.width / Screen.height;
 
 		PlayGamesPlatform.DebugLogEnabled = true;
 		PlayGamesPlatform.Activate ();
@@ -459,10 +459,10 @@ public class GameManger : MonoBehaviour
 		{
 			// Counts up in steps of 15% of the gained points every 0.05 s, so any gain takes 7
 			// steps, about 0.35 s. Score itself only changes once the loop ends.
-			Score_Float += (float)Perferct_Number * 0.15f;
+			Score_Float += Perferct_Number * 0.15f;
 			Score_Text.text = ((int)Score_Float + Score).ToString ();
 			yield return new WaitForSeconds (0.05f);
-			if (Score_Float >= (float)Perferct_Number)
+			if (Score_Float >= Perferct_Number)
 			{
                 Score += Perferct_Number;
 				Score_Text.text = Score.ToString ();
@@ -491,11 +491,11 @@ public class GameManger : MonoBehaviour
 		{
 			// The step is 15% of Last_Score. When Last_Score is 0 the first check 0 >= 0 still
 			// ends the loop after one frame.
-			Last_Score_Float += (float)Last_Score * 0.15f;
+			Last_Score_Float += Last_Score * 0.15f;
 			Last_Score_Text.text = ((int)Last_Score_Float).ToString ();
 			yield return new WaitForSeconds (0.05f);
 
-			if (Last_Score_Float >= (float)Last_Score)
+			if (Last_Score_Float >= Last_Score)
 			{
 				Last_Score_Text.text = Last_Score.ToString ();
 				break;
@@ -1194,7 +1194,7 @@ public class GameManger : MonoBehaviour
 		yield return www_Image;
 		if (www_Image.error == null)
 		{
-			StartCoroutine (Image_Show (www_Image.texture as Texture));
+			StartCoroutine (Image_Show (www_Image.texture));
 		}
 		else
 		{
@@ -1211,7 +1211,7 @@ public class GameManger : MonoBehaviour
 		My_ADS_UI.MakePixelPerfect ();
 		// Scales the banner so its width becomes exactly 1100 units while keeping its aspect
 		// ratio. For example, a 550x300 texture gets Percent 2 and ends up 1100x600.
-		float Percent = 1100f / (float)My_ADS_UI.width;
+		float Percent = 1100f / My_ADS_UI.width;
 		My_ADS_UI.width = (int)(Percent * My_ADS_UI.width);
 		My_ADS_UI.height = (int)(Percent * My_ADS_UI.height);
 		My_ADS_Collider.size = My_ADS_UI.localSize;
@@ -1250,7 +1250,7 @@ public class GameManger : MonoBehaviour
             Best_Text [0].text = String_Sum.ToString ();
             Best_Text [1].text = String_Sum.ToString ();
 
-            Social.ReportScore((long)Best, "LEADERBOARD_ID", (bool success) => { });
+            Social.ReportScore(Best, "LEADERBOARD_ID", (bool success) => { });
 
             if (Best >= 50)
                 Social.ReportProgress ("ACHIEVEMENT_BEST_50_ID", 100, delegate(bool succes){});
@@ -1317,7 +1317,7 @@ public class GameManger : MonoBehaviour
 		// Called after sign-in. It re-reports the best score and every achievement tier already
 		// earned, covering progress made while offline.
 		PlayerPrefs.SetInt ("Social", 1);
-        Social.ReportScore ((long)Best, "LEADERBOARD_ID", (bool success) => {});
+        Social.ReportScore (Best, "LEADERBOARD_ID", (bool success) => {});
 		
 		if (Best >= 10)
 			Social.ReportProgress ("ACHIEVEMENT_BEST_10_ID", 100, delegate(bool succes){});
