@@ -1358,9 +1358,7 @@ public class GameManger : MonoBehaviour
 		float rx = x2 - x1;
 		float ry = y2 - y1;
 		// Atan2 takes (dx, dy), so 0 degrees points along +y and the angle grows toward +x.
-		float seta = Mathf.Atan2 (rx, ry);
-		float Angle = seta * Mathf.Rad2Deg;
-		return Angle;
+		return Mathf.Atan2 (rx, ry) * Mathf.Rad2Deg;
 	}
 
 	void OnDestroy()
