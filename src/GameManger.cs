@@ -150,8 +150,8 @@ public class GameManger : MonoBehaviour
         
 		// The side walls sit 5 times the aspect ratio from centre, so they follow the screen edge
 		// for any aspect ratio.
-		Wall_Transform[0].position = Vector3.left * (float)Screen.width / (float)Screen.height * 5;
-		Wall_Transform[1].position = Vector3.right * (float)Screen.width / (float)Screen.height * 5;
+		Wall_Transform[0].position = Vector3.left * Screen_Ratio * 5;
+		Wall_Transform[1].position = Vector3.right * Screen_Ratio * 5;
 
 		Best = PlayerPrefs.GetInt ("Best");
 		String_Sum.Remove (0, String_Sum.Length);
@@ -945,7 +945,7 @@ public class GameManger : MonoBehaviour
 
                         Evaluation_Object.SetActive(false);
                         Evaluation_Number = 2;
-                        PlayerPrefs.SetInt("Evaluation_Number", 2);
+                        PlayerPrefs.SetInt("Evaluation_Number", Evaluation_Number);
                     }
                 }
                 else if (hit[1].collider.name.Substring(0, 4) == "Rate")
