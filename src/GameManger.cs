@@ -1373,14 +1373,14 @@ public class GameManger : MonoBehaviour
         Application.Quit();
 	}
 
-	void OnApplicationFocus(bool Home)
+	void OnApplicationFocus(bool Focus)
 	{
         // Reminder is rescheduled on every focus change, 28800 s (8 hours) out, with the same id
         // 1, so it replaces the earlier one.
         LocalNotification_Push();
 
 		// Losing focus mid-aim pauses the game. A ball already in flight is not paused.
-		if (Home == false)
+		if (Focus == false)
 		{
             if (GS == GameState.Main)
             {
